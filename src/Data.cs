@@ -10,6 +10,7 @@ using System.Windows.Controls;
 using System.Xml;
 using Wizard.Dialogs;
 using Wizard.DriveType;
+using Wizard.Interfaces;
 using Wizard.Plc;
 using Wizard.Plc.Configuration;
 using Wizard.Plc.Function;

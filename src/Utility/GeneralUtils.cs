@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Linq;
+using Wizard.Exceptions;
 using Wizard.Resources.Strings;
 using Axes = CentroidAPI.CNCPipe.Axes;
 using ReturnCode = CentroidAPI.CNCPipe.ReturnCode;

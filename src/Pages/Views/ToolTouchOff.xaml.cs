@@ -1,4 +1,3 @@
-using Svg2Xaml;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -25,7 +24,7 @@ namespace Wizard.Pages.Views
             "TT-4"
         };
 
-        public ToolTouchOff(Data.Data data)
+        public ToolTouchOff(Data data)
         {
             InitializeComponent();
             SetBindings();
@@ -83,7 +82,7 @@ namespace Wizard.Pages.Views
             GeneralUtils.CollapseGridRow(GridMain, LabelReferenceMethod);
         }
 
-        public void Load(Data.Data data)
+        public void Load(Data data)
         {
             this.data = data.ToolTouchOff;
             if (!MainWindow.data.Plc.Definitions.IsSelected("ToolTouchOffTriggered") &&
@@ -178,7 +177,7 @@ namespace Wizard.Pages.Views
             HandleToolTouchOffType();
         }
 
-        private void HandleToolTouchOffPlcInput(Data.Data data)
+        private void HandleToolTouchOffPlcInput(Data data)
         {
             var toolTouchOffTriggered = "ToolTouchOffTriggered";
             var probeTripped = "ProbeTripped";

@@ -1,4 +1,3 @@
-using Svg2Xaml;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -13,7 +12,7 @@ namespace Wizard.Pages.Views
     {
         private Data.TorchPreferencesData data;
 
-        public TorchPreferences(Data.Data data)
+        public TorchPreferences(Data data)
         {
             InitializeComponent();
             SetBindings();
@@ -24,7 +23,7 @@ namespace Wizard.Pages.Views
 
         #region Methods
 
-        public void Load(Data.Data data)
+        public void Load(Data data)
         {
             this.data = data.TorchPreferences;
             ComboG28Switch.IsChecked = data.TorchPreferences.UseG28;
