@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Controls;
+using Wizard.Pages;
+using Wizard.Pages.Samples;
+using Wizard.Pages.Views;
+
+namespace Wizard
+{
+    /// <summary>
+    /// Shows the page behind each navigation label in the window's frame. Labels with no page in
+    /// this program do nothing; their data still loads and saves through Data.
+    /// </summary>
+    public class Navigator
+    {
+        private readonly MainWindow window;
+        private readonly Dictionary<Label, Func<Page>> factory = new Dictionary<Label, Func<Page>>();
+        private readonly Dictionary<Label, Page> pages = new Dictionary<Label, Page>();
+        private Data data;
+
+        public Navigator(MainWindow window)
+        {
+            this.window = window;
+        }
+
+        /// <summary>
+        /// Shown alone when the board's firmware is too old to be configured.
+        /// </summary>
+        public Page UpdatePage { get; } = new FirmwareUpdate();
+
+        /// <summary>
+        /// The page shown in the frame, or null while Welcome, Saving or the update page is shown.
+        /// </summary>
+        private IWizardPage CurrentPage => window.FrameMain.Content as IWizardPage;
+
+        /// <summary>
+        /// A page is built on its first visit and kept, so pages that need PLC data are never
+        /// built on machines that do not show them.
+        /// </summary>
+        public void LoadDataForPageFactory(Data data)
+        {
+            this.data = data;
+            factory[window.LabelRigidTapping] = () => new RigidTapping(data);
+            factory[window.LabelRotary] = () => new Rotary(data);
+            factory[window.LabelToolTouchOff] = () => new ToolTouchOff(data);
+            factory[window.LabelTorchPreferences] = () => new TorchPreferences(data);
+            factory[window.LabelDriveType] = () => new DriveTypePage(data);
+            window.FrameMain.Navigate(new Welcome());
+        }
+
+        /// <summary>
+        /// Leaves the current page only when it accepts its values.
+        /// </summary>
+        public void Navigate(Label label)
+        {
+            if (!factory.TryGetValue(label, out var create) || (CurrentPage != null && !CurrentPage.Save()))
+                return;
+
+            if (!pages.TryGetValue(label, out var page))
+                pages[label] = page = create();
+
+            var wizardPage = (IWizardPage)page;
+            wizardPage.Load(data);
+            wizardPage.Refresh();
+            window.FrameMain.Navigate(page);
+        }
+
+        public void SaveCurrentPage()
+        {
+            CurrentPage?.Save();
+        }
+
+        public void RefreshCurrentPage()
+        {
+            CurrentPage?.Refresh();
+        }
+    }
+}
