@@ -43,7 +43,7 @@ namespace Wizard.Tests
             Assert.IsType<Plc.Function.Input>(functions.Single(f => f.DisplayName == "RPM_Sensor"));
             for (var axis = 1; axis <= Constants.NumAxes; axis++)
             {
-                Assert.Equal(6, functions.OfType<Plc.Function.Boundary>().Count(f => f.Axis == axis && f.Name != "SlavedHomeInput"));
+                Assert.Equal(4, functions.OfType<Plc.Function.Boundary>().Count(f => f.Axis == axis && f.Name != "SlavedHomeInput"));
             }
         }
 
