@@ -5,8 +5,8 @@ namespace Wizard.Plc
 {
     /// <summary>
     /// The machine's PLC: the shipped functions with the inputs the machine's PLC configuration
-    /// assigns to them. Servo machines run their own PLC, so nothing is read for them and
-    /// Definitions and Configuration stay null.
+    /// assigns to them. Servo machines run their own PLC, so their configuration is not read and
+    /// no input is assigned; the save still finds the definitions it looks up.
     /// </summary>
     public class Manager
     {
@@ -17,6 +17,8 @@ namespace Wizard.Plc
 
         public Manager()
         {
+            Configuration = new Configuration.Manager(FunctionList.ShippedPath, ConfigurationFile);
+            Definitions = Configuration.Definitions;
             if (MainWindow.mainWindow.IsServo)
             {
                 return;
@@ -24,7 +26,6 @@ namespace Wizard.Plc
 
             try
             {
-                Configuration = new Configuration.Manager(FunctionList.ShippedPath, ConfigurationFile);
                 Configuration.Load();
                 // A configuration older than the shipped PLC program is offered an update once the
                 // window has loaded.
@@ -39,8 +40,8 @@ namespace Wizard.Plc
                 // the file before it failed.
                 MainWindow.mainWindow.AddMessageToStartupErrorQueue(Messages.PlcConfigNotRead);
                 Configuration = new Configuration.Manager(FunctionList.ShippedPath, ConfigurationFile);
+                Definitions = Configuration.Definitions;
             }
-            Definitions = Configuration.Definitions;
         }
 
         public DefinitionList Definitions { get; }
