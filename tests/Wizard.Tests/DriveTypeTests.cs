@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using Wizard.DriveType;
@@ -6,26 +5,9 @@ using Xunit;
 
 namespace Wizard.Tests
 {
-    /// <summary>
-    /// Custom drives live in the working directory, so each test runs in its own temp folder.
-    /// </summary>
     [Collection("WorkingDirectory")]
-    public class DriveTypeTests : IDisposable
+    public class DriveTypeTests : TempWorkingDirectory
     {
-        private readonly string oldDirectory = Directory.GetCurrentDirectory();
-        private readonly string directory = Directory.CreateTempSubdirectory().FullName;
-
-        public DriveTypeTests()
-        {
-            Directory.SetCurrentDirectory(directory);
-        }
-
-        public void Dispose()
-        {
-            Directory.SetCurrentDirectory(oldDirectory);
-            Directory.Delete(directory, true);
-        }
-
         [Fact]
         public void LoadDrivesFindsShippedDefaultAndSavedCustomDrive()
         {

@@ -1,29 +1,10 @@
-using System;
-using System.IO;
 using Xunit;
 
 namespace Wizard.Tests
 {
-    /// <summary>
-    /// The settings file lives in the working directory, so each test runs in its own temp folder.
-    /// </summary>
     [Collection("WorkingDirectory")]
-    public class SettingsTests : IDisposable
+    public class SettingsTests : TempWorkingDirectory
     {
-        private readonly string oldDirectory = Directory.GetCurrentDirectory();
-        private readonly string directory = Directory.CreateTempSubdirectory().FullName;
-
-        public SettingsTests()
-        {
-            Directory.SetCurrentDirectory(directory);
-        }
-
-        public void Dispose()
-        {
-            Directory.SetCurrentDirectory(oldDirectory);
-            Directory.Delete(directory, true);
-        }
-
         [Fact]
         public void SavedSettingsLoadBack()
         {
