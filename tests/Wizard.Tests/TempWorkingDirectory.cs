@@ -5,7 +5,7 @@ namespace Wizard.Tests
 {
     /// <summary>
     /// Runs each test in its own temp folder as the working directory, where the program keeps
-    /// its files about the machine. Test classes deriving from it share the collection
+    /// its files about the machine. Test classes deriving from it carry the collection
     /// "WorkingDirectory", so they never run at the same time.
     /// </summary>
     public abstract class TempWorkingDirectory : IDisposable
