@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
+using System.Windows.Input;
 using Wizard.Pages;
 using Wizard.Pages.Samples;
 using Wizard.Pages.Views;
@@ -45,15 +46,21 @@ namespace Wizard
             factory[window.LabelToolTouchOff] = () => new ToolTouchOff(data);
             factory[window.LabelTorchPreferences] = () => new TorchPreferences(data);
             factory[window.LabelDriveType] = () => new DriveTypePage(data);
+            factory[window.LabelAxisConfig] = () => new AxisConfig(data);
             window.FrameMain.Navigate(new Welcome());
         }
 
         /// <summary>
-        /// Leaves the current page only when it accepts its values.
+        /// Leaves the current page only when it accepts its values. A click on a label does not move
+        /// the focus, so the focused text box's pending edit is pushed to its binding first.
         /// </summary>
         public void Navigate(Label label)
         {
-            if (!factory.TryGetValue(label, out var create) || (CurrentPage != null && !CurrentPage.Save()))
+            if (!factory.TryGetValue(label, out var create))
+                return;
+
+            (Keyboard.FocusedElement as TextBox)?.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
+            if (CurrentPage != null && !CurrentPage.Save())
                 return;
 
             if (!pages.TryGetValue(label, out var page))
