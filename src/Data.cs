@@ -806,12 +806,12 @@ namespace Wizard
             {
                 // The file name comes from the stored BinNumber, so two bins with the same number
                 // write the same file and the later one wins.
-                directory = directory + "tool" + Convert.ToString(this.RackMountBins[i].BinNumber) + "position.cnc";
-                if (File.Exists(directory))
+                var fileName = directory + "tool" + Convert.ToString(this.RackMountBins[i].BinNumber) + "position.cnc";
+                if (File.Exists(fileName))
                 {
-                    File.Delete(directory);
+                    File.Delete(fileName);
                 }
-                using (FileStream fileStream = File.Create(directory))
+                using (FileStream fileStream = File.Create(fileName))
                 {
                     string macro = "";
 
