@@ -47,6 +47,10 @@ namespace Wizard
             factory[window.LabelTorchPreferences] = () => new TorchPreferences(data);
             factory[window.LabelDriveType] = () => new DriveTypePage(data);
             factory[window.LabelAxisConfig] = () => new AxisConfig(data);
+            factory[window.LabelInputDefinitions] = () => new InputDefinitions(data);
+            factory[window.LabelAdvAxisConfig] = () => new AdvAxisConfig(data);
+            factory[window.LabelAxisHoming] = () => new AxisHoming(data);
+            factory[window.LabelAxesPairing] = () => new AxesPairing(data);
             window.FrameMain.Navigate(new Welcome());
         }
 

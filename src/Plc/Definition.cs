@@ -15,7 +15,7 @@ namespace Wizard.Plc
 
         public Base.Function Function { get; }
 
-        public int IONumber { get; internal set; }
+        public int IONumber { get; set; }
 
         public bool IsSelected => IONumber != 0;
 
