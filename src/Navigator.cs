@@ -47,6 +47,13 @@ namespace Wizard
             factory[window.LabelTorchPreferences] = () => new TorchPreferences(data);
             factory[window.LabelDriveType] = () => new DriveTypePage(data);
             factory[window.LabelAxisConfig] = () => new AxisConfig(data);
+            factory[window.LabelSpindleSetup] = () => new SpindleSetup(data);
+            factory[window.LabelSecondSpindleSetup] = () => new SecondSpindleSetup(data);
+            factory[window.LabelPWMSetup] = () => new PWMSetup(data);
+            factory[window.LabelProbeSetup] = () => new ProbeSetup(data);
+            factory[window.LabelTorchTouchOff] = () => new TorchTouchOff(data);
+            factory[window.LabelScribeSetup] = () => new ScribeSetup(data);
+            factory[window.LabelATCSetup] = () => new ATCSetup(data);
             window.FrameMain.Navigate(new Welcome());
         }
 
