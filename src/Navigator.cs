@@ -51,6 +51,13 @@ namespace Wizard
             factory[window.LabelAdvAxisConfig] = () => new AdvAxisConfig(data);
             factory[window.LabelAxisHoming] = () => new AxisHoming(data);
             factory[window.LabelAxesPairing] = () => new AxesPairing(data);
+            factory[window.LabelSpindleSetup] = () => new SpindleSetup(data);
+            factory[window.LabelSecondSpindleSetup] = () => new SecondSpindleSetup(data);
+            factory[window.LabelPWMSetup] = () => new PWMSetup(data);
+            factory[window.LabelProbeSetup] = () => new ProbeSetup(data);
+            factory[window.LabelTorchTouchOff] = () => new TorchTouchOff(data);
+            factory[window.LabelScribeSetup] = () => new ScribeSetup(data);
+            factory[window.LabelATCSetup] = () => new ATCSetup(data);
             window.FrameMain.Navigate(new Welcome());
         }
 
