@@ -47,6 +47,16 @@ namespace Wizard
             factory[window.LabelTorchPreferences] = () => new TorchPreferences(data);
             factory[window.LabelDriveType] = () => new DriveTypePage(data);
             factory[window.LabelAxisConfig] = () => new AxisConfig(data);
+            factory[window.LabelControlPeriph] = () => new ControlPeriph(data);
+            factory[window.LabelHardwiredMPG] = () => new HardwiredMPG(data);
+            factory[window.LabelMPG] = () => new MPG(data);
+            factory[window.LabelScaleInput] = () => new ScaleInput(data);
+            factory[window.LabelDB25SigMap] = () => new DB25SigMap(data);
+            factory[window.LabelCNCControlPreferences] = () => new CNCControlPreferences(data);
+            factory[window.LabelVCPConfig] = () => new VCPConfig(data);
+            factory[window.LabelWizardPreferences] = () => new WizardPreferences(data);
+            factory[window.LabelAuxKeys] = () => new AuxKeys(data);
+            factory[window.LabelLubePump] = () => new LubePump(data);
             window.FrameMain.Navigate(new Welcome());
         }
 
