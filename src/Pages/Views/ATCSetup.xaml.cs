@@ -28,7 +28,9 @@ namespace Wizard.Pages.Views
             atcSetup = data.ATCSetup;
             DataContext = data;
             for (var i = 0; i < toolBits.Length; i++)
+            {
                 toolBits[i].Text = atcSetup.ToolBits[i].ToString();
+            }
         }
 
         /// <summary>
@@ -40,7 +42,9 @@ namespace Wizard.Pages.Views
             for (var i = 0; i < toolBits.Length; i++)
             {
                 if (int.TryParse(toolBits[i].Text, out var bits))
+                {
                     atcSetup.ToolBits[i] = bits;
+                }
             }
             return true;
         }

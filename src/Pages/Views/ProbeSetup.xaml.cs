@@ -46,11 +46,17 @@ namespace Wizard.Pages.Views
             for (var i = 0; i < slowJog.Length; i++)
             {
                 if (double.TryParse(slowJog[i].Text, out var slow))
+                {
                     probing.ProbeSlowJog[i] = slow;
+                }
                 if (double.TryParse(fastMinusJog[i].Text, out var fastMinus))
+                {
                     probing.ProbeFastMinusJog[i] = fastMinus;
+                }
                 if (double.TryParse(fastPlusJog[i].Text, out var fastPlus))
+                {
                     probing.ProbeFastPlusJog[i] = fastPlus;
+                }
             }
             return true;
         }

@@ -32,9 +32,13 @@ namespace Wizard.Pages.Views
         public bool Save()
         {
             if (double.TryParse(TextBoxMaxSpeed.Text, out var maxSpeed))
+            {
                 spindleSetup.spindleMaxSpeed = maxSpeed;
+            }
             if (double.TryParse(TextBoxMinSpeed.Text, out var minSpeed))
+            {
                 spindleSetup.spindleMinSpeed = minSpeed;
+            }
             return true;
         }
 
