@@ -1044,7 +1044,7 @@ namespace Wizard
                 var macro = "";
 
                 // With only the clearance axis and Z moving, some blocks carry a single axis word.
-                // With clearing axis 2, block 300 moves Y only and block 500 moves X only.
+                // With clearing axis 2, blocks 300 and 500 move Y only.
                 if (this.FixedCarousel.MoveOnlyClearanceAndZAxis)
                 {
                     if(this.FixedCarousel.ClearingAxis == 1)
@@ -1130,7 +1130,7 @@ namespace Wizard
                                                     "\r\nGOTO 1000" +
                                                     "\r\n" +
                                                     "\r\nN500 ;XY Position with Clearance Added" +
-                                                    "\r\nG53 X{4}" +
+                                                    "\r\nG53 Y{4}" +
                                                     "\r\nGOTO 1000" +
                                                     "\r\n" +
                                                     "\r\nN600 ;Position of Tool (Based on Clearance Axis)" +
@@ -1149,7 +1149,7 @@ namespace Wizard
                                                     this.ATCSetup.Carousel.CarouselYPOS, 
                                                     this.ATCSetup.Carousel.CarouselYPOS, 
                                                     this.ATCSetup.Carousel.CarouselZPOS, 
-                                                    this.ATCSetup.Carousel.CarouselXPOS, 
+                                                    (this.ATCSetup.Carousel.CarouselYPOS + this.FixedCarousel.DistanceToClear), 
                                                     this.ATCSetup.Carousel.CarouselYPOS, 
                                                     this.ATCSetup.Speed, 
                                                     (this.ATCSetup.Carousel.CarouselYPOS + this.FixedCarousel.DistanceToClear), 
@@ -1966,7 +1966,6 @@ namespace Wizard
                     }
                 }
                 LimitAllSwitchState = isLimitAllSwitch;
-                LimitAllSwitchState = false;
             }
 
             public void Save()
@@ -3013,7 +3012,7 @@ namespace Wizard
 
             public void DoLoadDrive(object sender, RoutedEventArgs e)
             {
-                if (MessageUtils.ShowQuestionMessage("Are you sure you want to reset the configuration to Drive \"" + SelectedDrive.Name + "\" defaults?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                if (MessageUtils.ShowQuestionMessage("Are you sure you want to reset the configuration to Drive \"" + SelectedDrive?.Name + "\" defaults?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     if (SelectedDrive != null)
                     {

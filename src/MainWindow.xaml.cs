@@ -402,10 +402,8 @@ namespace Wizard
 
                     Title = PageText.RouterTitle;
                 }
-                else
-                    return;
 
-                if(Directory.GetFiles(rootPath, "cncr.exe", SearchOption.AllDirectories).Length == 0)
+                if(IsRouter && Directory.GetFiles(rootPath, "cncr.exe", SearchOption.AllDirectories).Length == 0)
                 {
                     IsLathe = false;
                     IsMill = false;
@@ -438,7 +436,7 @@ namespace Wizard
             try
             {
                 if(state)
-                    File.Create(Files.ClientLock);
+                    File.Create(Files.ClientLock).Dispose();
                 else
                     File.Delete(Files.ClientLock);
             }
@@ -779,12 +777,13 @@ namespace Wizard
 
         void SaveButton_Click(object sender, RoutedEventArgs e)
         {
-            NavigatorMain.SaveCurrentPage();
+            if(!NavigatorMain.SaveCurrentPage())
+                return;
 
             bool EncoderRPMsensorError = false;
             bool PLCError = false;
-            // This is set before validation, so closing the window creates the client lock even if
-            // the save is refused or cancelled.
+            // This is set before the PLC and sensor checks, so closing the window creates the client
+            // lock even if the save is refused or cancelled.
             settingsChanged = true;
 
             // Servo machines skip the spindle sensor and PLC validation, and both error flags stay
@@ -834,7 +833,8 @@ namespace Wizard
             catch(NullReferenceException f)
             {
                 // This happens if there is a problem with CNC's Wizard Skinning and no plc config data can be returned.
-                MessageUtils.ShowErrorMessage(Messages.SaveFailed);
+                // The completion handler reports the failure.
+                mainWindow.SavingFailed = true;
                 new WizardException(Messages.FailedtoSave, f);
             }
 

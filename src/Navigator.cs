@@ -93,9 +93,9 @@ namespace Wizard
             window.FrameMain.Navigate(page);
         }
 
-        public void SaveCurrentPage()
+        public bool SaveCurrentPage()
         {
-            CurrentPage?.Save();
+            return CurrentPage?.Save() ?? true;
         }
 
         public void RefreshCurrentPage()

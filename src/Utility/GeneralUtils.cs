@@ -31,6 +31,9 @@ namespace Wizard.Utility
         [DllImport("user32")]
         private static extern bool ShowWindow(System.IntPtr hWnd, int nCmdShow);
 
+        [DllImport("user32")]
+        private static extern bool IsIconic(System.IntPtr hWnd);
+
         /// <summary>
         /// Gets the position of the mouse.
         /// </summary>
@@ -131,10 +134,10 @@ namespace Wizard.Utility
             {
                 //If the the main window is available,then set it to the foreground, otherwise restart fresh in the foreground
                 //Prevents windows from being minmized or not visable
-                if (process.MainWindowHandle == IntPtr.Zero)
+                if (IsIconic(process.MainWindowHandle))
                 {
                     // Command 9 is SW_RESTORE, which restores a minimized window to its normal
-                    // size and position. This branch runs only when the handle is IntPtr.Zero.
+                    // size and position.
                     ShowWindow(process.MainWindowHandle, 9);
                 }
                 SetForegroundWindow(process.MainWindowHandle);

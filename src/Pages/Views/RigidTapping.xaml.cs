@@ -30,7 +30,7 @@ namespace Wizard.Pages.Views
 
         /// <summary>
         /// The M-code boxes are shown with a leading "M", for example a stored 5 shows as "M5";
-        /// Save strips that first character before parsing.
+        /// Save strips a leading "M" before parsing.
         /// </summary>
         public void Load(Data data)
         {
@@ -55,16 +55,26 @@ namespace Wizard.Pages.Views
         public bool Save()
         {
             if ((bool)rigidTappingEnableCheckBox.IsChecked) data.SpindleSetup.RigidTappingIsEnabled = true; else data.SpindleSetup.RigidTappingIsEnabled = false;
-            data.SpindleSetup.MinimumRigidTappingRpm = Convert.ToDouble(rigidTappingMinRigidTappingSpinSpeedTextBox.Text);
-            data.SpindleSetup.DurationforMinTappingRpm = Convert.ToDouble(rigidTappingDurationOfMinSpinSpeedTextBox.Text);
-            data.SpindleSetup.SpindleDrift = Convert.ToDouble(rigidTappingSpindleDriftTextBox.Text);
-            data.SpindleSetup.SpindleDecelTime = Convert.ToDouble(rigidTappingSpindleAccelTextBox.Text);
-            data.SpindleSetup.RigidTappingAccelDistance = Convert.ToDouble(rigidTappingAccelDistTextBox.Text);
-            data.SpindleSetup.RigidTappingSyncDistance = Convert.ToDouble(rigidTappingZSyncDistTextBox.Text);
-            // Substring(1) drops the first character whatever it is, so "M6" parses as 6. Typing
-            // "6" leaves an empty string, and an empty box throws.
-            data.SpindleSetup.MfuncToRunBottomOfG84 = Convert.ToDouble(rigidTappingMFuncBottomOfHole84TextBox.Text.Substring(1));
-            data.SpindleSetup.MfuncToRunBottomOfG74 = Convert.ToDouble(rigidTappingMFuncBottomOfHole74TextBox.Text.Substring(1));
+            // TrimStart drops a leading "M", so "M6" and "6" both parse as 6.
+            if (!Utility.Validation.Number.IsValidNumber(rigidTappingMinRigidTappingSpinSpeedTextBox.Text, out double minimumRigidTappingRpm) ||
+                !Utility.Validation.Number.IsValidNumber(rigidTappingDurationOfMinSpinSpeedTextBox.Text, out double durationforMinTappingRpm) ||
+                !Utility.Validation.Number.IsValidNumber(rigidTappingSpindleDriftTextBox.Text, out double spindleDrift) ||
+                !Utility.Validation.Number.IsValidNumber(rigidTappingSpindleAccelTextBox.Text, out double spindleDecelTime) ||
+                !Utility.Validation.Number.IsValidNumber(rigidTappingAccelDistTextBox.Text, out double rigidTappingAccelDistance) ||
+                !Utility.Validation.Number.IsValidNumber(rigidTappingZSyncDistTextBox.Text, out double rigidTappingSyncDistance) ||
+                !Utility.Validation.Number.IsValidNumber(rigidTappingMFuncBottomOfHole84TextBox.Text.TrimStart('M'), out double mfuncToRunBottomOfG84) ||
+                !Utility.Validation.Number.IsValidNumber(rigidTappingMFuncBottomOfHole74TextBox.Text.TrimStart('M'), out double mfuncToRunBottomOfG74))
+            {
+                return false;
+            }
+            data.SpindleSetup.MinimumRigidTappingRpm = minimumRigidTappingRpm;
+            data.SpindleSetup.DurationforMinTappingRpm = durationforMinTappingRpm;
+            data.SpindleSetup.SpindleDrift = spindleDrift;
+            data.SpindleSetup.SpindleDecelTime = spindleDecelTime;
+            data.SpindleSetup.RigidTappingAccelDistance = rigidTappingAccelDistance;
+            data.SpindleSetup.RigidTappingSyncDistance = rigidTappingSyncDistance;
+            data.SpindleSetup.MfuncToRunBottomOfG84 = mfuncToRunBottomOfG84;
+            data.SpindleSetup.MfuncToRunBottomOfG74 = mfuncToRunBottomOfG74;
             data.SpindleSetup.DoNotWaitForIndexPulse = (bool)rigidTappingDoNotWaitForIndexPulseCheckBox.IsChecked;
             data.SpindleSetup.AllowSpindleOverride = (bool)rigidTappingAllowSpindleOverrideCheckBox.IsChecked;
 

@@ -58,6 +58,7 @@ namespace Wizard.Pages.Views
             List<string> axes = new List<string>() { "None" };
             int hasRotaryAtIndex = 0;
             int parallelAxisSelection = 0;
+            DRODisplayTypeComboBox.IsChecked = false;
 
             for (int i = 0; i < data.Axes.Count; i++)
             {
@@ -150,9 +151,17 @@ namespace Wizard.Pages.Views
                 }
             }
 
-            data.Rotary.RotaryJogIncrement = Convert.ToDouble(rotaryAxisJogIncrementTextBox.Text);
-            data.Rotary.ParallelToXCenter = new Point(Convert.ToDouble(XCenterYTextBox.Text), Convert.ToDouble(XCenterZTextBox.Text));
-            data.Rotary.ParallelToYCenter = new Point(Convert.ToDouble(YCenterXTextBox.Text), Convert.ToDouble(YCenterZTextBox.Text));
+            if (!Utility.Validation.Number.IsValidNumber(rotaryAxisJogIncrementTextBox.Text, out double rotaryJogIncrement) ||
+                !Utility.Validation.Number.IsValidNumber(XCenterYTextBox.Text, out double xCenterY) ||
+                !Utility.Validation.Number.IsValidNumber(XCenterZTextBox.Text, out double xCenterZ) ||
+                !Utility.Validation.Number.IsValidNumber(YCenterXTextBox.Text, out double yCenterX) ||
+                !Utility.Validation.Number.IsValidNumber(YCenterZTextBox.Text, out double yCenterZ))
+            {
+                return false;
+            }
+            data.Rotary.RotaryJogIncrement = rotaryJogIncrement;
+            data.Rotary.ParallelToXCenter = new Point(xCenterY, xCenterZ);
+            data.Rotary.ParallelToYCenter = new Point(yCenterX, yCenterZ);
             data.Rotary.SlaveRotaryAxisFeedrate = (bool)rotarySlavedComboBox.IsChecked;
             data.Rotary.PreventRotaryModalFeedrate = (bool)rotaryWontFeedrateComboBox.IsChecked;
 

@@ -158,14 +158,24 @@ namespace Wizard.Pages.Views
 
             data.SubtractTTDeviceHeight = (bool)ComboBoxSubToolTouchDev.IsChecked;
             data.UseTTDeviceForZRef = (bool)ComboBoxToolTouchDevZRef.IsChecked;
-            data.TTSafetyClearance = double.Parse(TextBoxTTSafetyClearance.Text);
-            data.XStylusSize = double.Parse(TextBoxLatheXStylusSize.Text);
-            data.ZStylusSize = double.Parse(TextBoxLatheZStylusSize.Text);
-            data.ToolTouchOffHeight = Convert.ToDouble(TextBoxTouchOffHeight.Text);
+            if (!Number.IsValidNumber(TextBoxTTSafetyClearance.Text, out double ttSafetyClearance) ||
+                !Number.IsValidNumber(TextBoxLatheXStylusSize.Text, out double xStylusSize) ||
+                !Number.IsValidNumber(TextBoxLatheZStylusSize.Text, out double zStylusSize) ||
+                !Number.IsValidNumber(TextBoxTouchOffHeight.Text, out double toolTouchOffHeight) ||
+                !Number.IsValidNumber(XInput.Text, out double fixedTTXPOS) ||
+                !Number.IsValidNumber(YInput.Text, out double fixedTTYPOS) ||
+                !Number.IsValidNumber(ZInput.Text, out double fixedTTZPOS))
+            {
+                return false;
+            }
+            data.TTSafetyClearance = ttSafetyClearance;
+            data.XStylusSize = xStylusSize;
+            data.ZStylusSize = zStylusSize;
+            data.ToolTouchOffHeight = toolTouchOffHeight;
             data.TTInhibit = Convert.ToBoolean(ComboBoxTTInhibit.IsChecked);
-            data.FixedTTXPOS = Convert.ToDouble(XInput.Text);
-            data.FixedTTYPOS = Convert.ToDouble(YInput.Text);
-            data.FixedTTZPOS = Convert.ToDouble(ZInput.Text);
+            data.FixedTTXPOS = fixedTTXPOS;
+            data.FixedTTYPOS = fixedTTYPOS;
+            data.FixedTTZPOS = fixedTTZPOS;
             data.DetectorLocationReturnPoint = (bool)detectorLocationReturnPointCheckbox.IsChecked;
             data.ToolMeasurementReferenceMethod = (bool)ComboBoxReferenceMethod.IsChecked;
 

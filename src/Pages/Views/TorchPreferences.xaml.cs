@@ -35,8 +35,13 @@ namespace Wizard.Pages.Views
         {
            
             data.UseG28 = ComboG28Switch.IsChecked.Value;
-            data.Xposition = Convert.ToDouble(TextBoxXPosition.Text);
-            data.Yposition = Convert.ToDouble(TextBoxYPosition.Text);
+            if (!Utility.Validation.Number.IsValidNumber(TextBoxXPosition.Text, out double xPosition) ||
+                !Utility.Validation.Number.IsValidNumber(TextBoxYPosition.Text, out double yPosition))
+            {
+                return false;
+            }
+            data.Xposition = xPosition;
+            data.Yposition = yPosition;
 
             return true;
         }

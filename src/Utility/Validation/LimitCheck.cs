@@ -9,13 +9,14 @@ namespace Wizard.Utility.Validation
     {
         internal static bool IsValidInstallDirectory(string directory)
         {
-            // Matches a substring anywhere in the full file path, including directory names, with
-            // a case-sensitive comparison. Throws if the directory does not exist.
+            // Matches a substring of each file's name, with a case-sensitive comparison. Throws if
+            // the directory does not exist.
             var files = new List<string>(System.IO.Directory.GetFiles(directory));       
 
             foreach(var file in files)
             {
-                if(file.Contains(PageText.MillProgramName) || file.Contains(PageText.LatheProgramName))
+                var name = System.IO.Path.GetFileName(file);
+                if(name.Contains(PageText.MillProgramName) || name.Contains(PageText.LatheProgramName))
                 {
                     return true;
                 }
@@ -88,7 +89,7 @@ namespace Wizard.Utility.Validation
                     return false;
                 }
             }
-            // A parse failure always shows a warning, even when showErrorMessage is false.
+            if(showErrorMessage)
             MessageUtils.ShowWarningMessage(Wizard.Resources.Strings.Messages.InvalidValue);
             return false;
         }
@@ -115,6 +116,7 @@ namespace Wizard.Utility.Validation
                     return false;
                 }
             }
+            if(showErrorMessage)
             MessageUtils.ShowWarningMessage(Wizard.Resources.Strings.Messages.InvalidValue);
             return false;
         }
@@ -246,8 +248,13 @@ namespace Wizard.Utility.Validation
         //Duplicate in ones being used at this time. This is for certain things in ATC
         internal static void ValidateTextBoxInputAsDouble(object sender, System.Windows.Input.TextCompositionEventArgs e)
         {
-            // Convert.ToChar throws unless e.Text is exactly one character.
-            char typed = Convert.ToChar(e.Text);
+            // Text of other than one character, as from composed input, passes only as digits.
+            if (e.Text.Length != 1)
+            {
+                e.Handled = !e.Text.All(char.IsDigit);
+                return;
+            }
+            char typed = e.Text[0];
 
             if (!char.IsControl(typed) && !char.IsDigit(typed) && typed != '.' && typed != '-')
             {
