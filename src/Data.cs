@@ -541,11 +541,11 @@ namespace Wizard
             }
             catch
             {
-                var xmlDoc2 = new XmlDocument();
-                xmlDoc2.LoadXml("<Table></Table>");
+                var emptyDocument = new XmlDocument();
+                emptyDocument.LoadXml("<Table></Table>");
                 using (var xmlTextWriter = new XmlTextWriter(RTCRackMountBinXML, null) {Formatting = Formatting.Indented})
                 {
-                    xmlDoc2.Save(xmlTextWriter);
+                    emptyDocument.Save(xmlTextWriter);
                 }
             }
 
@@ -620,11 +620,11 @@ namespace Wizard
             }
             catch
             {
-                var xmlDoc2 = new XmlDocument();
-                xmlDoc2.LoadXml("<Table></Table>");
+                var emptyDocument = new XmlDocument();
+                emptyDocument.LoadXml("<Table></Table>");
                 using (var xmlTextWriter = new XmlTextWriter(Data.FixedCarouselSettings, null) { Formatting = Formatting.Indented })
                 {
-                    xmlDoc2.Save(xmlTextWriter);
+                    emptyDocument.Save(xmlTextWriter);
                 }
             }
 
@@ -1413,12 +1413,12 @@ namespace Wizard
         {
             int axisIndex;
             int input;
-            var axis1 = 0;
-            var axis2 = 0;
-            var axis3 = 0;
-            var axis4 = 0;
-            var axis5 = 0;
-            var axis6 = 0;
+            var limitWord1 = 0;
+            var limitWord2 = 0;
+            var limitWord3 = 0;
+            var limitWord4 = 0;
+            var limitWord5 = 0;
+            var limitWord6 = 0;
 
             foreach (var axis in Axes)
             {
@@ -1434,34 +1434,34 @@ namespace Wizard
                     // no bit.
                     if (input >= 1 && input <= 16)
                     {
-                        axis1 = GeneralUtils.ModifyBit(axis1, input, true);
+                        limitWord1 = GeneralUtils.ModifyBit(limitWord1, input, true);
                     }
                     else if (input >= 17 && input <= 32)
                     {
                         // Rebased so each block of 16 starts at 1. For example, input 20 becomes 4
                         // in the second word.
                         input = input - 17 + 1;
-                        axis2 = GeneralUtils.ModifyBit(axis2, input, true);
+                        limitWord2 = GeneralUtils.ModifyBit(limitWord2, input, true);
                     }
                     else if (input >= 33 && input <= 48)
                     {
                         input = input - 33 + 1;
-                        axis3 = GeneralUtils.ModifyBit(axis3, input, true);
+                        limitWord3 = GeneralUtils.ModifyBit(limitWord3, input, true);
                     }
                     else if (input >= 49 && input <= 64)
                     {
                         input = input - 49 + 1;
-                        axis4 = GeneralUtils.ModifyBit(axis4, input, true);
+                        limitWord4 = GeneralUtils.ModifyBit(limitWord4, input, true);
                     }
                     else if (input >= 65 && input <= 80)
                     {
                         input = input - 65 + 1;
-                        axis5 = GeneralUtils.ModifyBit(axis5, input, true);
+                        limitWord5 = GeneralUtils.ModifyBit(limitWord5, input, true);
                     }
                     else if (input >= 81 && input <= 96)
                     {
                         input = input - 81 + 1;
-                        axis6 = GeneralUtils.ModifyBit(axis6, input, true);
+                        limitWord6 = GeneralUtils.ModifyBit(limitWord6, input, true);
                     }
                 }
             }
@@ -1469,19 +1469,19 @@ namespace Wizard
             // ModifyBit was called with the one-based input as the bit number, so shifting right
             // by one moves input 1 to bit 0. For example, input 4 sets bit 4 (16), which becomes
             // 8.
-            axis1 >>= 1; // We need to shift by 1 so the numbers are 0-15
-            axis2 >>= 1;
-            axis3 >>= 1;
-            axis4 >>= 1;
-            axis5 >>= 1;
-            axis6 >>= 1;
+            limitWord1 >>= 1; // We need to shift by 1 so the numbers are 0-15
+            limitWord2 >>= 1;
+            limitWord3 >>= 1;
+            limitWord4 >>= 1;
+            limitWord5 >>= 1;
+            limitWord6 >>= 1;
 
-            GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_LIMITS, Convert.ToUInt32(axis1));
-            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_1, Convert.ToUInt32(axis2));
-            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_2, Convert.ToUInt32(axis3));
-            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_3, Convert.ToUInt32(axis4));
-            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_4, Convert.ToUInt32(axis5));
-            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_5, Convert.ToUInt32(axis6));
+            GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_LIMITS, Convert.ToUInt32(limitWord1));
+            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_1, Convert.ToUInt32(limitWord2));
+            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_2, Convert.ToUInt32(limitWord3));
+            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_3, Convert.ToUInt32(limitWord4));
+            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_4, Convert.ToUInt32(limitWord5));
+            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_5, Convert.ToUInt32(limitWord6));
         }
 
         /// <summary>
@@ -2059,9 +2059,9 @@ namespace Wizard
                 AcornDB25Table = new DB25Map();
                 AcornDB25Table.mapEnable = (int)GeneralUtils.GetParameterValue(CNC12Parameters.ACORN_DB25_MAP_ENABLE_PARAM);
 
-                foreach (var pinNum in AcornDB25Table.outMap)
+                foreach (var pin in AcornDB25Table.outMap)
                 {
-                    pinNum.PinNumber = (int)GeneralUtils.GetParameterValue((CNC12Parameters)pinNum.ParamNumber);
+                    pin.PinNumber = (int)GeneralUtils.GetParameterValue((CNC12Parameters)pin.ParamNumber);
                 }
                 // 0 means the parallel header. Any other value is read as MPG.
                 HeaderSelection = GeneralUtils.GetParameterValue(CNC12Parameters.ACORN_DB25_HEADER_SELECTION_PARM) == 0 ? Header.Parallel : Header.MPG;
@@ -2071,9 +2071,9 @@ namespace Wizard
             {
                 GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_DB25_MAP_ENABLE_PARAM, (uint)AcornDB25Table.mapEnable);
 
-                foreach (DB25Pin pinNum in AcornDB25Table.outMap)
+                foreach (DB25Pin pin in AcornDB25Table.outMap)
                 {
-                    GeneralUtils.SetParameterValue(pinNum.ParamNumber, pinNum.PinNumber);
+                    GeneralUtils.SetParameterValue(pin.ParamNumber, pin.PinNumber);
                 }
 
                 GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_DB25_HEADER_SELECTION_PARM, (int) HeaderSelection);
@@ -3392,8 +3392,8 @@ namespace Wizard
                 }
 
                 GeneralUtils.SetParameterValue(CNC12Parameters.PROBE_INHIBIT_PARM, value);
-                var probeInhibitInput = Plc.Definitions.FindIONumber("ProbeDetect") + InputOffset;
-                GeneralUtils.SetParameterValue(CNC12Parameters.PROBE_DETECT_PARM, Plc.Definitions.IsSelected("ProbeDetect") ? probeInhibitInput : 0);
+                var probeDetectInput = Plc.Definitions.FindIONumber("ProbeDetect") + InputOffset;
+                GeneralUtils.SetParameterValue(CNC12Parameters.PROBE_DETECT_PARM, Plc.Definitions.IsSelected("ProbeDetect") ? probeDetectInput : 0);
             }
 
             private void SetProbeTripped()

@@ -267,7 +267,7 @@ namespace Wizard
                 {
                     // Reading machine parameter 1 serves only as a liveness probe. Any return code
                     // other than Success counts as disconnected and starts a reconnect.
-                    if(MainWindow.skin.parameter.GetMachineParameterValue(1, out double IsSkinningActiveCheck) ==
+                    if(MainWindow.skin.parameter.GetMachineParameterValue(1, out double _) ==
                        CNCPipe.ReturnCode.Success)
                     {
                         IsSkinningActive = true;
@@ -1026,8 +1026,8 @@ namespace Wizard
                     // A PLC dated before the minimum, or with no new date (the default of
                     // 1-01-0001), is marked custom. The VCP is then reloaded under that setting.
                     Date min = Date.Parse("2-11-2020");
-                    Date end = Date.Parse("1-01-0001");
-                    if(data.Plc.Configuration.date_old < min || data.Plc.Configuration.date_new == end)
+                    Date noDate = Date.Parse("1-01-0001");
+                    if(data.Plc.Configuration.date_old < min || data.Plc.Configuration.date_new == noDate)
                     {
                         wizardSettings.CustomPLC = true;
                         Vcp.Vcp.Load();

@@ -58,7 +58,7 @@ namespace Wizard.Pages.Views
             List<string> axes = new List<string>() { "None" };
             int hasRotaryAtIndex = 0;
             int parallelAxisSelection = 0;
-            DRODisplayTypeComboBox.IsChecked = false;
+            DRODisplayTypeCheckBox.IsChecked = false;
 
             for (int i = 0; i < data.Axes.Count; i++)
             {
@@ -78,7 +78,7 @@ namespace Wizard.Pages.Views
                     // then writes the same setting to every rotary axis.
                     if (data.Axes[i].RotaryDRODisplay == RotaryDRODisplayType.Shortest && data.Axes[i].LinearOrRotary == AxisMotionType.Rotary)
                     {
-                        DRODisplayTypeComboBox.IsChecked = true;
+                        DRODisplayTypeCheckBox.IsChecked = true;
                     }
                 }
             }
@@ -116,8 +116,8 @@ namespace Wizard.Pages.Views
             XCenterZTextBox.Text = data.Rotary.ParallelToXCenter.Y.ToString();
             YCenterXTextBox.Text = data.Rotary.ParallelToYCenter.X.ToString();
             YCenterZTextBox.Text = data.Rotary.ParallelToYCenter.Y.ToString();
-            rotarySlavedComboBox.IsChecked = data.Rotary.SlaveRotaryAxisFeedrate;
-            rotaryWontFeedrateComboBox.IsChecked = data.Rotary.PreventRotaryModalFeedrate;
+            rotarySlavedCheckBox.IsChecked = data.Rotary.SlaveRotaryAxisFeedrate;
+            rotaryWontFeedrateCheckBox.IsChecked = data.Rotary.PreventRotaryModalFeedrate;
         }
 
         public bool Save()
@@ -147,7 +147,7 @@ namespace Wizard.Pages.Views
                 {
                     // A ticked box maps to enum value 0 and an unticked box to 1. This relies on
                     // the underlying numeric values of RotaryDRODisplayType.
-                    data.Axes[i].RotaryDRODisplay = (RotaryDRODisplayType)(DRODisplayTypeComboBox.IsChecked == true ? 0 : 1);
+                    data.Axes[i].RotaryDRODisplay = (RotaryDRODisplayType)(DRODisplayTypeCheckBox.IsChecked == true ? 0 : 1);
                 }
             }
 
@@ -162,8 +162,8 @@ namespace Wizard.Pages.Views
             data.Rotary.RotaryJogIncrement = rotaryJogIncrement;
             data.Rotary.ParallelToXCenter = new Point(xCenterY, xCenterZ);
             data.Rotary.ParallelToYCenter = new Point(yCenterX, yCenterZ);
-            data.Rotary.SlaveRotaryAxisFeedrate = (bool)rotarySlavedComboBox.IsChecked;
-            data.Rotary.PreventRotaryModalFeedrate = (bool)rotaryWontFeedrateComboBox.IsChecked;
+            data.Rotary.SlaveRotaryAxisFeedrate = (bool)rotarySlavedCheckBox.IsChecked;
+            data.Rotary.PreventRotaryModalFeedrate = (bool)rotaryWontFeedrateCheckBox.IsChecked;
 
             return true;
         }

@@ -99,19 +99,19 @@ namespace Wizard.Pages.Views
                         = this.data.ToolTouchOffType;
                 }
 
-                ComboBoxInputType.IsChecked = MainWindow.data.Probing.ProbeInputType ==
+                CheckBoxInputType.IsChecked = MainWindow.data.Probing.ProbeInputType ==
                                               InputType.NormallyOpen;
             }
             else
             {
                 ComboBoxToolTouchOffType.SelectedIndex = this.data.ToolTouchOffType;
-                ComboBoxInputType.IsChecked = this.data.ToolTouchOffInputType ==
+                CheckBoxInputType.IsChecked = this.data.ToolTouchOffInputType ==
                                               InputType.NormallyOpen;
             }
 
-            ComboBoxSubToolTouchDev.IsChecked =
+            CheckBoxSubToolTouchDev.IsChecked =
                 this.data.SubtractTTDeviceHeight;
-            ComboBoxToolTouchDevZRef.IsChecked =
+            CheckBoxToolTouchDevZRef.IsChecked =
                 this.data.UseTTDeviceForZRef;
             TextBoxTTSafetyClearance.Text =
                 this.data.TTSafetyClearance.ToString();
@@ -121,12 +121,12 @@ namespace Wizard.Pages.Views
                 this.data.ZStylusSize.ToString();
             TextBoxTouchOffHeight.Text =
                 this.data.ToolTouchOffHeight.ToString();
-            ComboBoxTTInhibit.IsChecked = this.data.TTInhibit;
+            CheckBoxTTInhibit.IsChecked = this.data.TTInhibit;
             detectorLocationReturnPointCheckbox.IsChecked = this.data.DetectorLocationReturnPoint;
             XInput.Text = this.data.FixedTTXPOS.ToString();
             YInput.Text = this.data.FixedTTYPOS.ToString();
             ZInput.Text = this.data.FixedTTZPOS.ToString();
-            ComboBoxReferenceMethod.IsChecked =
+            CheckBoxReferenceMethod.IsChecked =
                 this.data.ToolMeasurementReferenceMethod;
             HandleToolTouchOffPlcInput(data);
             HandleToolTouchOffType();
@@ -150,14 +150,14 @@ namespace Wizard.Pages.Views
             }
             else
             {
-                data.ToolTouchOffInputType = ComboBoxInputType.IsChecked == true
+                data.ToolTouchOffInputType = CheckBoxInputType.IsChecked == true
                     ? InputType.NormallyOpen
                     : InputType.NormallyClosed;
                 data.ToolTouchOffType = ComboBoxToolTouchOffType.SelectedIndex;
             }
 
-            data.SubtractTTDeviceHeight = (bool)ComboBoxSubToolTouchDev.IsChecked;
-            data.UseTTDeviceForZRef = (bool)ComboBoxToolTouchDevZRef.IsChecked;
+            data.SubtractTTDeviceHeight = (bool)CheckBoxSubToolTouchDev.IsChecked;
+            data.UseTTDeviceForZRef = (bool)CheckBoxToolTouchDevZRef.IsChecked;
             if (!Number.IsValidNumber(TextBoxTTSafetyClearance.Text, out double ttSafetyClearance) ||
                 !Number.IsValidNumber(TextBoxLatheXStylusSize.Text, out double xStylusSize) ||
                 !Number.IsValidNumber(TextBoxLatheZStylusSize.Text, out double zStylusSize) ||
@@ -172,12 +172,12 @@ namespace Wizard.Pages.Views
             data.XStylusSize = xStylusSize;
             data.ZStylusSize = zStylusSize;
             data.ToolTouchOffHeight = toolTouchOffHeight;
-            data.TTInhibit = Convert.ToBoolean(ComboBoxTTInhibit.IsChecked);
+            data.TTInhibit = Convert.ToBoolean(CheckBoxTTInhibit.IsChecked);
             data.FixedTTXPOS = fixedTTXPOS;
             data.FixedTTYPOS = fixedTTYPOS;
             data.FixedTTZPOS = fixedTTZPOS;
             data.DetectorLocationReturnPoint = (bool)detectorLocationReturnPointCheckbox.IsChecked;
-            data.ToolMeasurementReferenceMethod = (bool)ComboBoxReferenceMethod.IsChecked;
+            data.ToolMeasurementReferenceMethod = (bool)CheckBoxReferenceMethod.IsChecked;
 
             return true;
         }
@@ -208,21 +208,21 @@ namespace Wizard.Pages.Views
 
             if (!data.Plc.Definitions.IsSelected("ToolTouchOffDetect"))
             {
-                ComboBoxTTInhibit.IsEnabled = false;
+                CheckBoxTTInhibit.IsEnabled = false;
             }
             else
             {
-                ComboBoxTTInhibit.IsEnabled = true;
+                CheckBoxTTInhibit.IsEnabled = true;
             }
 
             if (!MainWindow.data.Plc.Definitions.IsSelected("ToolTouchOffTriggered") &&
                 MainWindow.data.Plc.Definitions.IsSelected("ProbeTripped"))
             {
-                ComboBoxInputType.IsEnabled = false;
+                CheckBoxInputType.IsEnabled = false;
             }
             else
             {
-                ComboBoxInputType.IsEnabled = true;
+                CheckBoxInputType.IsEnabled = true;
             }
         }
 
@@ -230,18 +230,18 @@ namespace Wizard.Pages.Views
         {
             if (ComboBoxToolTouchOffType.SelectedIndex != 0)
             {
-                ComboBoxInputType.IsEnabled = false;
-                ComboBoxInputType.IsChecked = true;
+                CheckBoxInputType.IsEnabled = false;
+                CheckBoxInputType.IsChecked = true;
             }
             else
             {
-                ComboBoxInputType.IsEnabled = true;
+                CheckBoxInputType.IsEnabled = true;
             }
 
             if (ComboBoxToolTouchOffType.SelectedIndex == 4)
             {
-                ComboBoxInputType.IsEnabled = false;
-                ComboBoxInputType.IsChecked = false;
+                CheckBoxInputType.IsEnabled = false;
+                CheckBoxInputType.IsChecked = false;
             }
         }
 
@@ -261,14 +261,14 @@ namespace Wizard.Pages.Views
         {
             TextBoxTouchOffInput.ToolTip =
                 Wizard.Resources.Strings.ToolTips.ToolTouchOff_TouchOffInputTextBoxToolTip;
-            ComboBoxInputType.ToolTip =
-                Wizard.Resources.Strings.ToolTips.ToolTouchOff_ComboBoxInputTypeToolTip;
-            ComboBoxSubToolTouchDev.ToolTip =
-                Wizard.Resources.Strings.ToolTips.ToolTouchOff_ComboBoxSubToolTouchDevToolTip;
+            CheckBoxInputType.ToolTip =
+                Wizard.Resources.Strings.ToolTips.ToolTouchOff_CheckBoxInputTypeToolTip;
+            CheckBoxSubToolTouchDev.ToolTip =
+                Wizard.Resources.Strings.ToolTips.ToolTouchOff_CheckBoxSubToolTouchDevToolTip;
             TextBoxTouchOffHeight.ToolTip =
                 Wizard.Resources.Strings.ToolTips.ToolTouchOff_TextBoxTouchOffHeightToolTip;
-            ComboBoxToolTouchDevZRef.ToolTip =
-                Wizard.Resources.Strings.ToolTips.ToolTouchOff_ComboBoxToolTouchDevZRefToolTip;
+            CheckBoxToolTouchDevZRef.ToolTip =
+                Wizard.Resources.Strings.ToolTips.ToolTouchOff_CheckBoxToolTouchDevZRefToolTip;
             TextBoxLatheXStylusSize.ToolTip =
                 Wizard.Resources.Strings.ToolTips.ToolTouchOff_LatheXStylusSizeTextBoxToolTip;
             TextBoxLatheZStylusSize.ToolTip =

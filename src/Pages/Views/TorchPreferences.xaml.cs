@@ -26,7 +26,7 @@ namespace Wizard.Pages.Views
         public void Load(Data data)
         {
             this.data = data.TorchPreferences;
-            ComboG28Switch.IsChecked = data.TorchPreferences.UseG28;
+            CheckBoxG28Switch.IsChecked = data.TorchPreferences.UseG28;
             TextBoxXPosition.Text = data.TorchPreferences.Xposition.ToString();
             TextBoxYPosition.Text = data.TorchPreferences.Yposition.ToString();
         }
@@ -34,7 +34,7 @@ namespace Wizard.Pages.Views
         public bool Save()
         {
            
-            data.UseG28 = ComboG28Switch.IsChecked.Value;
+            data.UseG28 = CheckBoxG28Switch.IsChecked.Value;
             if (!Utility.Validation.Number.IsValidNumber(TextBoxXPosition.Text, out double xPosition) ||
                 !Utility.Validation.Number.IsValidNumber(TextBoxYPosition.Text, out double yPosition))
             {

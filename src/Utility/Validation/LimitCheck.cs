@@ -71,21 +71,21 @@ namespace Wizard.Utility.Validation
         {
             if (double.TryParse(value, out double result))
             {
-                LimitCheckDouble convert = default(LimitCheckDouble);
-                convert.lowRange = low;
-                convert.highRange = high;
-                convert.storeValue = result;
+                LimitCheckDouble rangeCheck = default(LimitCheckDouble);
+                rangeCheck.lowRange = low;
+                rangeCheck.highRange = high;
+                rangeCheck.storeValue = result;
 
-                convert = CheckRangeDouble(convert);
+                rangeCheck = CheckRangeDouble(rangeCheck);
 
-                if (convert.success)
+                if (rangeCheck.success)
                 {
                     return true;
                 }
                 else
                 {
                     if(showErrorMessage)
-                    MessageUtils.ShowWarningMessage(String.Format(Wizard.Resources.Strings.Messages.CheckLimit, convert.lowRange, convert.highRange));
+                    MessageUtils.ShowWarningMessage(String.Format(Wizard.Resources.Strings.Messages.CheckLimit, rangeCheck.lowRange, rangeCheck.highRange));
                     return false;
                 }
             }
@@ -264,13 +264,12 @@ namespace Wizard.Utility.Validation
             {
                 e.Handled = true;
             }
-            // Despite its name, this flag is true when the selection contains no '-'. A second
-            // minus is blocked only if the existing '-' would not be replaced by typing over the
-            // selection.
-            bool negativeInSelectedText = (sender as System.Windows.Controls.TextBox).SelectedText.Count(x => x == '-') <= 0;
+            // A second minus is blocked only if the existing '-' would not be replaced by typing
+            // over the selection.
+            bool noNegativeInSelectedText = (sender as System.Windows.Controls.TextBox).SelectedText.Count(x => x == '-') <= 0;
             bool negativeExistInText = (sender as System.Windows.Controls.TextBox).Text.IndexOf('-') > -1;
 
-            if (typed == '-' && (sender as System.Windows.Controls.TextBox).Text.Length > 0 && !((sender as System.Windows.Controls.TextBox).SelectedText.Length < 0) && negativeExistInText && negativeInSelectedText)
+            if (typed == '-' && (sender as System.Windows.Controls.TextBox).Text.Length > 0 && !((sender as System.Windows.Controls.TextBox).SelectedText.Length < 0) && negativeExistInText && noNegativeInSelectedText)
             {
                 e.Handled = true;
             }
