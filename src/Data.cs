@@ -370,7 +370,7 @@ namespace Wizard
             foreach (var input in inputs)
             {
                 // Math to determine trigger state for each input
-                var param = Convert.ToInt32(911 + ((input.IONumber - 1) / 16));
+                var param = 911 + ((input.IONumber - 1) / 16);
                 var bitOffset = ((input.IONumber - 1) & 0xf);
                 var isSet = GeneralUtils.IsBitSet(Convert.ToInt32(GeneralUtils.GetParameterValue((CNC12Parameters)param)), bitOffset);
                 input.State = isSet ? InputType.NormallyClosed : InputType.NormallyOpen;
@@ -631,8 +631,7 @@ namespace Wizard
             var root = xmlDocument.DocumentElement;
             try
             {
-                var isFixedCarousel = root.SelectSingleNode("FixedCarousel");
-                this.FixedCarousel.IsFixedCarousel = bool.Parse(isFixedCarousel.InnerText);
+                this.FixedCarousel.IsFixedCarousel = bool.Parse(root.SelectSingleNode("FixedCarousel").InnerText);
             }
             catch
             {
@@ -643,8 +642,7 @@ namespace Wizard
 
             try
             {
-                var distanceToClear = root.SelectSingleNode("DistanceToClear");
-                this.FixedCarousel.DistanceToClear = double.Parse(distanceToClear.InnerText);
+                this.FixedCarousel.DistanceToClear = double.Parse(root.SelectSingleNode("DistanceToClear").InnerText);
             }
             catch
             {
@@ -653,8 +651,7 @@ namespace Wizard
 
             try
             {
-                var clearingAxis = root.SelectSingleNode("ClearingAxis");
-                this.FixedCarousel.ClearingAxis = int.Parse(clearingAxis.InnerText);
+                this.FixedCarousel.ClearingAxis = int.Parse(root.SelectSingleNode("ClearingAxis").InnerText);
             }
             catch
             {
@@ -665,8 +662,7 @@ namespace Wizard
             {
                 // The node name on disk is MoveClearanceAndZAxis, which differs from the property
                 // name. It must match SaveFixedCarouselData.
-                var moveOnlyClearanceAndZAxis = root.SelectSingleNode("MoveClearanceAndZAxis");
-                this.FixedCarousel.MoveOnlyClearanceAndZAxis = bool.Parse(moveOnlyClearanceAndZAxis.InnerText);
+                this.FixedCarousel.MoveOnlyClearanceAndZAxis = bool.Parse(root.SelectSingleNode("MoveClearanceAndZAxis").InnerText);
             }
             catch
             {
@@ -744,10 +740,10 @@ namespace Wizard
                 
                 // A 0 cell sends input 0, which clears that limit or home assignment on the
                 // controller.
-                var limitPosInput = HomeLimitTable[axis.AxisNumber - 1, 0] == 0 ? 0 : HomeLimitTable[axis.AxisNumber - 1, 0];
-                var limitNegInput = HomeLimitTable[axis.AxisNumber - 1, 1] == 0 ? 0 : HomeLimitTable[axis.AxisNumber - 1, 1];
-                var homeLimitPosInput = HomeLimitTable[axis.AxisNumber - 1, 2] == 0 ? 0 : HomeLimitTable[axis.AxisNumber - 1, 2];
-                var homeLimitNegInput = HomeLimitTable[axis.AxisNumber - 1, 3] == 0 ? 0 : HomeLimitTable[axis.AxisNumber - 1, 3];
+                var limitPosInput = HomeLimitTable[axis.AxisNumber - 1, 0];
+                var limitNegInput = HomeLimitTable[axis.AxisNumber - 1, 1];
+                var homeLimitPosInput = HomeLimitTable[axis.AxisNumber - 1, 2];
+                var homeLimitNegInput = HomeLimitTable[axis.AxisNumber - 1, 3];
 
                 // Update input and direction
                 MainWindow.skin.axis.SetLimit(axes, CentroidAPI.CNCPipe.Axis.Direction.POSITIVE, limitPosInput);
@@ -1476,12 +1472,12 @@ namespace Wizard
             limitWord5 >>= 1;
             limitWord6 >>= 1;
 
-            GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_LIMITS, Convert.ToUInt32(limitWord1));
-            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_1, Convert.ToUInt32(limitWord2));
-            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_2, Convert.ToUInt32(limitWord3));
-            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_3, Convert.ToUInt32(limitWord4));
-            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_4, Convert.ToUInt32(limitWord5));
-            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_5, Convert.ToUInt32(limitWord6));
+            GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_LIMITS, limitWord1);
+            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_1, limitWord2);
+            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_2, limitWord3);
+            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_3, limitWord4);
+            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_4, limitWord5);
+            GeneralUtils.SetParameterValue(CNC12Parameters.ETHER1616_LIMITS_5, limitWord6);
         }
 
         /// <summary>
@@ -1664,14 +1660,13 @@ namespace Wizard
                 // bin.
                 for (var i = 0; i < Constants.RackMountBins; i++)
                 {
-                    var param = Convert.ToInt32(831 + i);
-                    ToolBits[i] = Convert.ToInt32(GeneralUtils.GetParameterValue((CNC12Parameters)param));
+                    ToolBits[i] = Convert.ToInt32(GeneralUtils.GetParameterValue((CNC12Parameters)(831 + i)));
                 }
             }
 
             public void Save()
             {
-                GeneralUtils.SetParameterValue(CNC12Parameters.ATC_MAX_BINS_PARM, Convert.ToDouble(NumberofBins));
+                GeneralUtils.SetParameterValue(CNC12Parameters.ATC_MAX_BINS_PARM, NumberofBins);
 
                 //None
                 if (AtcType != ATCTypes.NONE)
@@ -1751,8 +1746,7 @@ namespace Wizard
                     // Constants.RackMountBins in Load.
                     for (var i = 0; i < Constants.ToolBitCount; i++)
                     {
-                        var param = Convert.ToInt32(831 + i);
-                        GeneralUtils.SetParameterValue((CNC12Parameters)param, ToolBits[i]);
+                        GeneralUtils.SetParameterValue((CNC12Parameters)(831 + i), ToolBits[i]);
                     }
                 }
                 else if (AtcType == ATCTypes.GreyCode2) // Grey Code 2
@@ -1765,8 +1759,7 @@ namespace Wizard
 
                     for (var i = 0; i < Constants.ToolBitCount; i++)
                     {
-                        var param = Convert.ToInt32(831 + i);
-                        GeneralUtils.SetParameterValue((CNC12Parameters)param, ToolBits[i]);
+                        GeneralUtils.SetParameterValue((CNC12Parameters)(831 + i), ToolBits[i]);
                     }
                 }
 
@@ -2425,7 +2418,7 @@ namespace Wizard
                             GeneralUtils.FindAxiswithLabel(EncodesScaleAxis[i]), EncodesScaleDisplay[i]);
                     }
                 }
-                GeneralUtils.SetParameterValue(CNC12Parameters.SCALE_DISPLAY_PARAM, Convert.ToDouble(EncodesScaleDisplayParamValue));
+                GeneralUtils.SetParameterValue(CNC12Parameters.SCALE_DISPLAY_PARAM, EncodesScaleDisplayParamValue);
             }
 
             /// <summary>
@@ -2588,7 +2581,7 @@ namespace Wizard
                     // Lathe orientation bits: bit 0 is tool orientation, bit 1 is reverse
                     // direction, bit 3 is machine orientation.
                     LatheToolOrientation = Convert.ToInt32(GeneralUtils.IsBitSet((int)Orientation, 0));
-                    ReverseDirection = Convert.ToBoolean(GeneralUtils.IsBitSet((int)Orientation, 1));
+                    ReverseDirection = GeneralUtils.IsBitSet((int)Orientation, 1);
                     LatheMachineOrientation = Convert.ToInt32(GeneralUtils.IsBitSet((int)Orientation, 3));
                 }
                 if (GeneralUtils.GetParameterValue(CNC12Parameters.RIGID_TAPPING_PARM) == 0)
@@ -2694,7 +2687,7 @@ namespace Wizard
                 }
                 else
                 {
-                    GeneralUtils.SetParameterValue(CNC12Parameters.RIGID_TAPPING_PARM, Convert.ToUInt32(0));
+                    GeneralUtils.SetParameterValue(CNC12Parameters.RIGID_TAPPING_PARM, 0);
                 }
 
                 if (IsSpindleEncoderEnabled)
@@ -2747,8 +2740,7 @@ namespace Wizard
 
             public void Load()
             {
-                var parameter = GeneralUtils.GetParameterValue(CNC12Parameters.HOME_AND_WCS_PARM);
-                UseG28 = GeneralUtils.IsBitSet((int)parameter, 3);
+                UseG28 = GeneralUtils.IsBitSet((int)GeneralUtils.GetParameterValue(CNC12Parameters.HOME_AND_WCS_PARM), 3);
                 Xposition = GeneralUtils.GetWorkpieceReferencePoint(ReferencePoints.G28, 1);
                 Yposition = GeneralUtils.GetWorkpieceReferencePoint(ReferencePoints.G28, 2);
 
@@ -2756,8 +2748,7 @@ namespace Wizard
 
             public void Save()
             {
-                var value = GeneralUtils.ModifyBitOfParameter(UseG28, 5, 3);
-                GeneralUtils.SetParameterValue(CNC12Parameters.HOME_AND_WCS_PARM, value);
+                GeneralUtils.SetParameterValue(CNC12Parameters.HOME_AND_WCS_PARM, GeneralUtils.ModifyBitOfParameter(UseG28, 5, 3));
                 GeneralUtils.SetWorkpieceReferencePoint(ReferencePoints.G28, 1, Xposition);
                 GeneralUtils.SetWorkpieceReferencePoint(ReferencePoints.G28, 2, Yposition);
             }
@@ -3217,8 +3208,7 @@ namespace Wizard
                         {
                             // For example, password 12 is stored as 12.12. The getter recognizes
                             // it because both halves of the text match.
-                            var password = ((Password).ToString() + "." + (Password).ToString());
-                            cnc12ReturnedPassword = Convert.ToDouble(password);
+                            cnc12ReturnedPassword = Convert.ToDouble(Password.ToString() + "." + Password.ToString());
                         }
                     }
                     else
@@ -3249,20 +3239,20 @@ namespace Wizard
                 }
 
                 FilterDate = GeneralUtils.GetParameterValue(CNC12Parameters.CLEAN_FILTER_MESSAGE_PARAM);
-                DefaultSimplePLCDiagnostics = Convert.ToBoolean(GeneralUtils.GetParameterValue(CNC12Parameters.DEFAULT_SIMPLE_PLC_DIAGNOSTICS_PARAM) == 0 ? 1 : 0);
+                DefaultSimplePLCDiagnostics = GeneralUtils.GetParameterValue(CNC12Parameters.DEFAULT_SIMPLE_PLC_DIAGNOSTICS_PARAM) == 0;
                 feedrateOverrideMaxValue = GeneralUtils.GetParameterValue(CNC12Parameters.FEEDRATE_KNOB_MAX_PARM);
                 feedrateOverrideMinValue = GeneralUtils.GetParameterValue(CNC12Parameters.MIN_OVERRIDE_FEED_HOLD_PARM);
                 runtimeGraphicsValue = GeneralUtils.GetParameterValue(CNC12Parameters.RUN_TIME_GRAPHICS_PARM);
-                ForgetLastJob = Convert.ToBoolean(GeneralUtils.GetParameterValue(CNC12Parameters.STICKY_LAST_JOB_STATE) == 0 ? 1 : 0);
+                ForgetLastJob = GeneralUtils.GetParameterValue(CNC12Parameters.STICKY_LAST_JOB_STATE) == 0;
                 allowCycleStartInRunMenuValue = GeneralUtils.GetParameterValue(CNC12Parameters.RUN_MENU_PARAMETERS_CYCLE_START_ENABLED);
                 displayKeyboardJogging = GeneralUtils.GetParameterValue(CNC12Parameters.DISABLE_KEYBOARD_JOGGING_LEGEND_PARM) == 0 ? 1 : 0;
-                SetEnterKey = Convert.ToBoolean(GeneralUtils.GetParameterValue(CNC12Parameters.ENTER_AS_CYCLE_START) == 1);
+                SetEnterKey = GeneralUtils.GetParameterValue(CNC12Parameters.ENTER_AS_CYCLE_START) == 1;
                 PLC_Output_Features = GeneralUtils.GetParameterValue(CNC12Parameters.PLC_OUTPUT_FEATURE_PARM);
                 ArcDiameter = GeneralUtils.GetParameterValue(CNC12Parameters.ACORN_THC_ARC_DIAMETER_PARM);
                 Worklight = GeneralUtils.IsBitSet((int)PLC_Output_Features, 0);
                 Poppins = GeneralUtils.IsBitSet((int)PLC_Output_Features, 1);
-                PreviewGcode = Convert.ToBoolean(GeneralUtils.GetParameterValue(CNC12Parameters.PREVIEW_GCODE) == 1 ? 1 : 0);
-                UnhomeAfterEstop = Convert.ToBoolean(GeneralUtils.GetParameterValue(CNC12Parameters.UNHOME_AFTER_ESTOP_PARAM) == 1 ? 1 : 0);
+                PreviewGcode = GeneralUtils.GetParameterValue(CNC12Parameters.PREVIEW_GCODE) == 1;
+                UnhomeAfterEstop = GeneralUtils.GetParameterValue(CNC12Parameters.UNHOME_AFTER_ESTOP_PARAM) == 1;
 
                 DroDisplayUnit = GeneralUtils.GetDROUnits();
                 DroPrecision = (int)GeneralUtils.GetParameterValue(CNC12Parameters.DRO_DISPLAY_PRECISION_PARAM);
@@ -3313,8 +3303,8 @@ namespace Wizard
                 GeneralUtils.SetParameterValue(CNC12Parameters.DISABLE_KEYBOARD_JOGGING_LEGEND_PARM, !(displayKeyboardJogging == 1) ? 1 : 0);
                 GeneralUtils.SetParameterValue(CNC12Parameters.DEFAULT_SIMPLE_PLC_DIAGNOSTICS_PARAM, !(Convert.ToInt32(DefaultSimplePLCDiagnostics) == 1) ? 1 : 0);
 
-                GeneralUtils.SetParameterValue(CNC12Parameters.PREVIEW_GCODE, Convert.ToInt32(PreviewGcode) == 1 ? 1 : 0);
-                GeneralUtils.SetParameterValue(CNC12Parameters.UNHOME_AFTER_ESTOP_PARAM, Convert.ToInt32(UnhomeAfterEstop) == 1 ? 1 : 0);
+                GeneralUtils.SetParameterValue(CNC12Parameters.PREVIEW_GCODE, Convert.ToInt32(PreviewGcode));
+                GeneralUtils.SetParameterValue(CNC12Parameters.UNHOME_AFTER_ESTOP_PARAM, Convert.ToInt32(UnhomeAfterEstop));
                 GeneralUtils.SetParameterValue(CNC12Parameters.DRO_DISPLAY_PRECISION_PARAM, DroPrecision);
                 GeneralUtils.SetDROUnits(DroDisplayUnit);
             }

@@ -233,8 +233,8 @@ namespace Wizard
 
             MainWindow.skin.state.GetScreenSize(out int mainWidth, out int mainHeight);
 
-            Width = Convert.ToDouble(mainWidth);
-            Height = Convert.ToDouble(mainHeight);
+            Width = mainWidth;
+            Height = mainHeight;
         }
 
         public void ReconnectSkinning()

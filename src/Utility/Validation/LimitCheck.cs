@@ -222,10 +222,9 @@ namespace Wizard.Utility.Validation
             {
                 if (int.TryParse(text, out int value))
                 {
-                    int convert = Convert.ToInt32(text);
                     // The value must be between 1 and Constants.NumAxes. On failure the box resets
                     // to "1" rather than "0".
-                    if (convert >= 1 && convert <= Constants.NumAxes)
+                    if (value >= 1 && value <= Constants.NumAxes)
                     {
                         return;
                     }
