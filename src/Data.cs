@@ -370,7 +370,7 @@ namespace Wizard
             foreach (var input in inputs)
             {
                 // Math to determine trigger state for each input
-                var param = 911 + ((input.IONumber - 1) / 16);
+                var param = (int)CNC12Parameters.INPUT_INVERSION_START_PARM + ((input.IONumber - 1) / 16);
                 var bitOffset = ((input.IONumber - 1) & 0xf);
                 var isSet = GeneralUtils.IsBitSet(Convert.ToInt32(GeneralUtils.GetParameterValue((CNC12Parameters)param)), bitOffset);
                 input.State = isSet ? InputType.NormallyClosed : InputType.NormallyOpen;
@@ -1637,21 +1637,21 @@ namespace Wizard
 
             // Codes 0–7 match the values Save writes to ATC_TYPE. Any other code leaves AtcType
             // unchanged.
-            if (atctypes == 0)
+            if (atctypes == (int)ATCTypes.NONE)
                 AtcType = ATCTypes.NONE;
-            else if (atctypes == 1)
+            else if (atctypes == (int)ATCTypes.Carousel)
                 AtcType = ATCTypes.Carousel;
-            else if (atctypes == 2)
+            else if (atctypes == (int)ATCTypes.CounterTurret)
                 AtcType = ATCTypes.CounterTurret;
-            else if (atctypes == 3)
+            else if (atctypes == (int)ATCTypes.GreyCode2)
                 AtcType = ATCTypes.GreyCode2;
-            else if (atctypes == 4)
+            else if (atctypes == (int)ATCTypes.GreyCode1)
                 AtcType = ATCTypes.GreyCode1;
-            else if (atctypes == 5)
+            else if (atctypes == (int)ATCTypes.TimeTurret)
                 AtcType = ATCTypes.TimeTurret;
-            else if (atctypes == 6)
+            else if (atctypes == (int)ATCTypes.AxisDrivenTurret)
                 AtcType = ATCTypes.AxisDrivenTurret;
-            else if (atctypes == 7)
+            else if (atctypes == (int)ATCTypes.RackMount)
                 AtcType = ATCTypes.RackMount;
 
             NumberofBins = Convert.ToInt32(GeneralUtils.GetParameterValue(CNC12Parameters.ATC_MAX_BINS_PARM));
@@ -1680,14 +1680,14 @@ namespace Wizard
                     if (!CustomToolChangeMacro)
                     {
                         GeneralUtils.SetParameterValue(CNC12Parameters.TOOL_CHANGER_INSTALLED_PARM, 0);
-                        GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, 0);
+                        GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, (int)ATCTypes.NONE);
                         GeneralUtils.SetParameterValue(CNC12Parameters.ENHANCED_ATC_PARM, 0);
                     }
                 }
                 
                 if (AtcType == ATCTypes.RackMount) // Rack Mount
                 {
-                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, 7);
+                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, (int)ATCTypes.RackMount);
                     GeneralUtils.SetParameterValue(CNC12Parameters.RTC_RACK_MOUNT_HOLDING_CONFIG, Convert.ToDouble(RackMount.HoldingConfig));
                     GeneralUtils.SetParameterValue(CNC12Parameters.RTC_RACK_MOUNT_TOOL_LENGTH_METHOD, Convert.ToDouble(RackMount.ToolLengthMethod));
                     GeneralUtils.SetWorkpieceReferencePoint(ReferencePoints.G30, 3, RackMount.ZHeightFlyover);
@@ -1712,7 +1712,7 @@ namespace Wizard
                         GeneralUtils.SetParameterValue(CNC12Parameters.SKIP_FIRST_COUNT_CAROUSEL_REVERSAL, 0);
                     }
 
-                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, 1);
+                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, (int)ATCTypes.Carousel);
                     GeneralUtils.SetParameterValue(CNC12Parameters.ENHANCED_ATC_PARM, 1);
                     GeneralUtils.SetWorkpieceReferencePoint(ReferencePoints.G30, 1, Carousel.CarouselXPOS);
                     GeneralUtils.SetWorkpieceReferencePoint(ReferencePoints.G30, 2, Carousel.CarouselYPOS);
@@ -1720,24 +1720,24 @@ namespace Wizard
                 }
                 else if (AtcType == ATCTypes.AxisDrivenTurret) // Axis Driven Turret
                 {
-                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, 6);
+                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, (int)ATCTypes.AxisDrivenTurret);
                     GeneralUtils.SetParameterValue(CNC12Parameters.AXIS_DRIVEN_TURRET_TRAVEL_PAST_DISTANCE, AxisDrivenTurret.TravelPastDistance);
                     GeneralUtils.SetParameterValue(CNC12Parameters.AXIS_DRIVEN_TURRET_TRAVEL_BEHIND_DISTANCE, AxisDrivenTurret.TravelBehindDistance);
                 }
                 else if (AtcType == ATCTypes.CounterTurret) // Counter Driven Turret
                 {
-                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, 2);
+                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, (int)ATCTypes.CounterTurret);
                     GeneralUtils.SetParameterValue(CNC12Parameters.TIME_DELAY_TO_START, CounterTurret.WaitTime);
                     GeneralUtils.SetParameterValue(CNC12Parameters.TIME_DELAY_BEFORE_REVERSE, CounterTurret.TimetoReverse);
                 }
                 else if (AtcType == ATCTypes.TimeTurret) // Time Driven Turret
                 {
-                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, 5);
+                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, (int)ATCTypes.TimeTurret);
                     GeneralUtils.SetParameterValue(CNC12Parameters.TIME_PER_TOOL_POSITION, TimeTurret.TimeperPos);
                 }
                 else if (AtcType == ATCTypes.GreyCode1) // Grey Code 1
                 {
-                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, 4);
+                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, (int)ATCTypes.GreyCode1);
                     GeneralUtils.SetParameterValue(CNC12Parameters.ENHANCED_ATC_PARM, 1);
                     GeneralUtils.SetParameterValue(CNC12Parameters.TIME_TO_FAULT, GreyCode.FaultTime);
                     GeneralUtils.SetParameterValue(CNC12Parameters.TIME_DELAY_BEFORE_REVERSE, GreyCode.TimetoReverse);
@@ -1751,7 +1751,7 @@ namespace Wizard
                 }
                 else if (AtcType == ATCTypes.GreyCode2) // Grey Code 2
                 {
-                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, 3);
+                    GeneralUtils.SetParameterValue(CNC12Parameters.ATC_TYPE, (int)ATCTypes.GreyCode2);
                     GeneralUtils.SetParameterValue(CNC12Parameters.ENHANCED_ATC_PARM, 1);
                     GeneralUtils.SetParameterValue(CNC12Parameters.TIME_TO_REVERSE, GreyCode.ReverseTime);
                     GeneralUtils.SetParameterValue(CNC12Parameters.TIME_TO_FAULT, GreyCode.FaultTime);
@@ -1903,7 +1903,7 @@ namespace Wizard
                 // When 4th-axis pairing is enabled, aux 10 is forced to 7511 whatever the user
                 // entered. It is written directly to parameter 197.
                 var aux10 = MainWindow.data.PairedAxes.Is4thAxisPairingEnabled ? 7511 : Aux10;
-                MainWindow.skin.parameter.SetMachineParameter(197, aux10);
+                MainWindow.skin.parameter.SetMachineParameter((int)CNC12Parameters.AUX_10_KEY_FUNC_PARM, aux10);
                 GeneralUtils.SetParameterValue(CNC12Parameters.AUX_11_KEY_FUNC_PARM, Aux11);
                 GeneralUtils.SetParameterValue(CNC12Parameters.AUX_12_KEY_FUNC_PARM, Aux12);
                 GeneralUtils.SetParameterValue(CNC12Parameters.AUX_13_KEY_FUNC_PARM, Aux13);
@@ -1967,7 +1967,7 @@ namespace Wizard
                 GeneralUtils.SetParameterValue(CNC12Parameters.HOME_FILE_TYPE, (int)HomingFileType);
                 // Rewrites only bit 0 of parameter 5, so the other bits of HOME_AND_WCS are kept.
                 // TorchPreferences changes bit 3 of the same parameter.
-                var value = GeneralUtils.ModifyBitOfParameter(NoHomeUsed, 5, 0);
+                var value = GeneralUtils.ModifyBitOfParameter(NoHomeUsed, (int)CNC12Parameters.HOME_AND_WCS_PARM, 0);
                 GeneralUtils.SetParameterValue(CNC12Parameters.HOME_AND_WCS_PARM, value);
                 SaveMachineHomingType();
             }
@@ -2057,7 +2057,7 @@ namespace Wizard
                     pin.PinNumber = (int)GeneralUtils.GetParameterValue((CNC12Parameters)pin.ParamNumber);
                 }
                 // 0 means the parallel header. Any other value is read as MPG.
-                HeaderSelection = GeneralUtils.GetParameterValue(CNC12Parameters.ACORN_DB25_HEADER_SELECTION_PARM) == 0 ? Header.Parallel : Header.MPG;
+                HeaderSelection = GeneralUtils.GetParameterValue(CNC12Parameters.ACORN_DB25_HEADER_SELECTION_PARM) == (int)Header.Parallel ? Header.Parallel : Header.MPG;
             }
 
             public void Save()
@@ -2748,7 +2748,7 @@ namespace Wizard
 
             public void Save()
             {
-                GeneralUtils.SetParameterValue(CNC12Parameters.HOME_AND_WCS_PARM, GeneralUtils.ModifyBitOfParameter(UseG28, 5, 3));
+                GeneralUtils.SetParameterValue(CNC12Parameters.HOME_AND_WCS_PARM, GeneralUtils.ModifyBitOfParameter(UseG28, (int)CNC12Parameters.HOME_AND_WCS_PARM, 3));
                 GeneralUtils.SetWorkpieceReferencePoint(ReferencePoints.G28, 1, Xposition);
                 GeneralUtils.SetWorkpieceReferencePoint(ReferencePoints.G28, 2, Yposition);
             }
@@ -2854,9 +2854,9 @@ namespace Wizard
                 MainWindow.wizardSettings.CustomVCP = CustomVCP;
                 // Both bit changes go through parameter 264 and are written one after the other.
                 // The second write reads back the first.
-                enableRapidOverrideValue = GeneralUtils.ModifyBitOfParameter(EnableRapidOverride, 264, 0);
+                enableRapidOverrideValue = GeneralUtils.ModifyBitOfParameter(EnableRapidOverride, (int)CNC12Parameters.ENABLE_RAPID_OVERRIDE_PARM, 0);
                 GeneralUtils.SetParameterValue(CNC12Parameters.ENABLE_RAPID_OVERRIDE_PARM, enableRapidOverrideValue);
-                enableRapidOverrideValue = GeneralUtils.ModifyBitOfParameter(EnableRapidOverride, 264, 1);
+                enableRapidOverrideValue = GeneralUtils.ModifyBitOfParameter(EnableRapidOverride, (int)CNC12Parameters.ENABLE_RAPID_OVERRIDE_PARM, 1);
                 GeneralUtils.SetParameterValue(CNC12Parameters.ENABLE_RAPID_OVERRIDE_PARM, enableRapidOverrideValue);
                 MainWindow.wizardSettings.VCPorJogPanel = VCPorJogPanel;
                 GeneralUtils.SetParameterValue(CNC12Parameters.JOGGING_OPTIONS, joggingOptionsOnStartup);
@@ -3153,7 +3153,7 @@ namespace Wizard
             public int Password { get; set; }
 
             private double runtimeGraphicsValue;
-            public bool RunTimeGraphics { get { return GeneralUtils.IsBitSet((int)runtimeGraphicsValue, 0); } set { runtimeGraphicsValue = GeneralUtils.ModifyBitOfParameter(value, 150, 0); } }
+            public bool RunTimeGraphics { get { return GeneralUtils.IsBitSet((int)runtimeGraphicsValue, 0); } set { runtimeGraphicsValue = GeneralUtils.ModifyBitOfParameter(value, (int)CNC12Parameters.RUN_TIME_GRAPHICS_PARM, 0); } }
             public bool DefaultSimplePLCDiagnostics { get; set; }
 
             public double ArcDiameter { get; set; }
@@ -3267,19 +3267,19 @@ namespace Wizard
             public void Save()
             {
                 // We need to setup the password here to write to CNC12 here and aswell as the LoginForm.cs
-                USB_Startup_param = GeneralUtils.ModifyBitOfParameter(USBStartup, 148, 2);
+                USB_Startup_param = GeneralUtils.ModifyBitOfParameter(USBStartup, (int)CNC12Parameters.MISC_JOGGING_OPTIONS, 2);
                 GeneralUtils.SetParameterValue(CNC12Parameters.MISC_JOGGING_OPTIONS, USB_Startup_param);
 
                 GeneralUtils.SetParameterValue(CNC12Parameters.CONFIG_PASSWORD_PARM, cnc12ReturnedPassword);
                  
-                distanceToGoValue = GeneralUtils.ModifyBitOfParameter(DisplayMachineCoordinates, 143, 6);
+                distanceToGoValue = GeneralUtils.ModifyBitOfParameter(DisplayMachineCoordinates, (int)CNC12Parameters.DRO_PROPERTIES_PARM, 6);
                 GeneralUtils.SetParameterValue(CNC12Parameters.DRO_PROPERTIES_PARM, distanceToGoValue);
-                distanceToGoValue = GeneralUtils.ModifyBitOfParameter(DisplayDistToGo, 143, 3);
+                distanceToGoValue = GeneralUtils.ModifyBitOfParameter(DisplayDistToGo, (int)CNC12Parameters.DRO_PROPERTIES_PARM, 3);
                 GeneralUtils.SetParameterValue(CNC12Parameters.DRO_PROPERTIES_PARM, distanceToGoValue);
 
-                PLC_Output_Features = GeneralUtils.ModifyBitOfParameter(Worklight, 419, 0);
+                PLC_Output_Features = GeneralUtils.ModifyBitOfParameter(Worklight, (int)CNC12Parameters.PLC_OUTPUT_FEATURE_PARM, 0);
                 GeneralUtils.SetParameterValue(CNC12Parameters.PLC_OUTPUT_FEATURE_PARM, PLC_Output_Features);
-                PLC_Output_Features = GeneralUtils.ModifyBitOfParameter(Poppins, 419, 1);
+                PLC_Output_Features = GeneralUtils.ModifyBitOfParameter(Poppins, (int)CNC12Parameters.PLC_OUTPUT_FEATURE_PARM, 1);
                 GeneralUtils.SetParameterValue(CNC12Parameters.PLC_OUTPUT_FEATURE_PARM, PLC_Output_Features);
                 GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_THC_ARC_DIAMETER_PARM, ArcDiameter);
 

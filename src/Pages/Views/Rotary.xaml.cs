@@ -147,7 +147,7 @@ namespace Wizard.Pages.Views
                 {
                     // A ticked box maps to enum value 0 and an unticked box to 1. This relies on
                     // the underlying numeric values of RotaryDRODisplayType.
-                    data.Axes[i].RotaryDRODisplay = (RotaryDRODisplayType)(DRODisplayTypeCheckBox.IsChecked == true ? 0 : 1);
+                    data.Axes[i].RotaryDRODisplay = DRODisplayTypeCheckBox.IsChecked == true ? RotaryDRODisplayType.Shortest : RotaryDRODisplayType.Standard;
                 }
             }
 
